@@ -1,0 +1,7 @@
+using Photon.Pun;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HealthCanvas : MonoBehaviour
+{
+}
