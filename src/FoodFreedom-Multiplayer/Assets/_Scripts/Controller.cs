@@ -170,7 +170,7 @@ public class Controller : MonoBehaviour
         {
             anim.SetBool("walking", true);
         }
-        else
+        else if (xInput == 0)
         {
             anim.SetBool("walking", false);
         }

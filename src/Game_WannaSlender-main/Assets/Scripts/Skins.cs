@@ -13,7 +13,7 @@ public class Skins : MonoBehaviour
     Action<string> createSkinsCallback;
     void Start()
     {
-        createSkinsCallback = (jsonArrayString) => StartCoroutine(CreateSkinsRoutine(jsonArrayString).ToString());
+        createSkinsCallback = (jsonArrayString) => StartCoroutine(CreateSkinsRoutine(jsonArrayString));
         CreateSkins();
     }
     public void CreateSkins()
@@ -21,9 +21,9 @@ public class Skins : MonoBehaviour
         string id = PlayerInfo.Instance.ID;
         StartCoroutine(DangNhap.Instance.GetPlayerSkin(id, createSkinsCallback));
     }
-    IEnumerable CreateSkinsRoutine(string jsonArrayString)
+    IEnumerator CreateSkinsRoutine(string jsonArrayString)
     {
-        var jsonArray = JSON.Parse(jsonArrayString) as JSONArray;
+        var jsonArray = JSON.Parse(jsonArrayString)["playerSkin"] as JSONArray;
         for(int i = 0; i < jsonArray.Count; i++)
         {
             isdone = false;
@@ -32,7 +32,7 @@ public class Skins : MonoBehaviour
             Action<string> callback = (skinInfo) =>
             {
                 isdone = true;
-                var skinArray = JSON.Parse(skinInfo) as JSONArray;
+                var skinArray = JSON.Parse(skinInfo)["playerSkin"] as JSONArray;
                 skinInfoJson = skinArray[0].AsObject;
             };
             StartCoroutine(DangNhap.Instance.GetSkin(skinId, callback));

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class KhoiChay : MonoBehaviour
+{
+    // true: roi phong (thua), false: thang
+    public static bool CheckWinOrLose;
+}
