@@ -55,12 +55,12 @@ public static class Program
 
     // the K-th active object of that name
     public static T Find<T>(string name, int k = 1) where T : Component =>
-        UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name).ElementAt(k - 1);
+        UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name).ElementAtOrDefault(k - 1) ?? throw new ArgumentException($"no active {name} ({typeof(T).Name})");
 
     static void Look(Transform t, string indent)
     {
         if (!t.gameObject.activeSelf) return;
-        string line = $"{indent}{t.gameObject.name}{(t.CompareTag("Untagged") ? "" : $" [{t.gameObject.tag}]")} {t.position} rot {t.eulerAngles}";
+        string line = $"{indent}{t.gameObject.name}{(t.CompareTag("Untagged") ? "" : $" [{t.gameObject.tag}]")} {t.position}{(t.eulerAngles.Equals(Vector3.zero) ? "" : $" rot {t.eulerAngles}")}";
         foreach (Component c in t.gameObject.GetComponents<Component>())
             line += c switch
             {

@@ -24,11 +24,13 @@ namespace Photon.Pun
     {
         public static string NickName;
         public static Room CurrentRoom;
-        public static bool InRoom => CurrentRoom != null;
+        static Room leftRoom;
+        // once left, the room is still the current one until another is joined, but no longer "in"
+        public static bool InRoom => CurrentRoom != null && CurrentRoom != leftRoom;
 
         public static void LeaveRoom(bool becomeInactive = true)
         {
-            CurrentRoom = null;
+            leftRoom = CurrentRoom;
             foreach (MonoBehaviourPunCallbacks callbacks in Object.FindObjectsOfType<MonoBehaviourPunCallbacks>()) callbacks.OnLeftRoom();
         }
 
