@@ -1,5 +1,6 @@
 using TMPro;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
@@ -22,6 +23,21 @@ public class ShopTests : Host
         Do("click to_shop", "wait 0.1");
         Assert.Equal(2, Count("Item(Clone)"));
         Assert.Equal("Hiệp sĩ", Find<Text>("Ten").text);
+    }
+
+    [Fact]
+    public void ASkinTheServerRefusesIsNotPaidFor()
+    {
+        string name = NewPlayer();
+        Do("click to_shop", "wait 0.1");
+        WWWForm form = new WWWForm(); // the same account buys Ninja on another device
+        form.AddField("id_player", PlayerInfo.Instance.ID);
+        form.AddField("skin", "1");
+        UnityWebRequest.Post("http://localhost/gamechien/InsertPlayerSkin.php", form).SendWebRequest();
+        Do("click btnBuy 1", "wait 0.1");
+        Assert.Equal(("100", "150"), (Find<Text>("Gia").text, Find<Text>("txtMoney").text));
+        LogIn(name, "123");
+        Assert.Equal("150", PlayerInfo.Instance.Money);
     }
 
     [Fact]

@@ -10,7 +10,7 @@ using System.Web;
 public class TaiKhoan
 {
     public string id, tai_khoan, mat_khau, email, level = "1", tien = "150", skin = "", so_tran_thang = "0", so_tran_thua = "0", so_nguoi_giet = "0";
-    public List<string> skins = new();
+    public HashSet<string> skins = new();
 }
 
 public static class GameChien
@@ -71,7 +71,7 @@ public static class GameChien
                 text = Json(new { playerSkin = catalogue.Where(s => player.skins.Contains(s["id_skin"])).Select(s => new { id_skin = s["id_skin"], ten_skin = s["ten_skin"], hinh_anh = s["hinh_anh"] }) });
                 break;
             case "GetSkinIcon.php": return File.ReadAllBytes(Path.Combine(folder, form["path"]));
-            case "InsertPlayerSkin.php": player.skins.Add(form["skin"]); text = "1"; break;
+            case "InsertPlayerSkin.php": text = player.skins.Add(form["skin"]) ? "1" : "0"; break; // a skin owned already is refused, as a key would
             case "UpdateSkin.php": player.skin = form["skin"]; text = "1"; break;
             case "UpdateMoney.php": player.tien = form["tien"]; text = "1"; break;
             case "UpdateWinLose.php":

@@ -52,13 +52,7 @@ public class Shop : MonoBehaviour
         int gia = int.Parse(data.cuaHang[i].gia);
         if (money >= gia)
         {
-            StartCoroutine(InsertPlayerSkin(PlayerInfo.Instance.ID, data.cuaHang[i].id_skin));
-            btnBuy = ShopScrollView.GetChild(i).GetChild(2).GetComponent<Button>();
-            btnBuy.interactable = false;
-            btnBuy.transform.GetChild(0).GetComponent<Text>().text = "ĐÃ MUA";
-            money -= gia;
-            PlayerInfo.Instance.SetMoney(money.ToString());
-            StartCoroutine(DangNhap.Instance.UpdateMoney(PlayerInfo.Instance.ID, money.ToString()));
+            StartCoroutine(InsertPlayerSkin(PlayerInfo.Instance.ID, data.cuaHang[i].id_skin, i, gia));
         }
         else
         {
@@ -91,7 +85,7 @@ public class Shop : MonoBehaviour
         DrawUI();
     }
 
-    IEnumerator InsertPlayerSkin(string idPlayer, string skin)
+    IEnumerator InsertPlayerSkin(string idPlayer, string skin, int i, int gia)
     {
         WWWForm form = new WWWForm();
         form.AddField("id_player", idPlayer);
@@ -108,6 +102,12 @@ public class Shop : MonoBehaviour
             {
                 if(www.downloadHandler.text == "1")
                 {
+                    btnBuy = ShopScrollView.GetChild(i).GetChild(2).GetComponent<Button>();
+                    btnBuy.interactable = false;
+                    btnBuy.transform.GetChild(0).GetComponent<Text>().text = "ĐÃ MUA";
+                    money -= gia;
+                    PlayerInfo.Instance.SetMoney(money.ToString());
+                    StartCoroutine(DangNhap.Instance.UpdateMoney(PlayerInfo.Instance.ID, money.ToString()));
                     StartCoroutine(DangNhap.Instance.GetCuaHang(idPlayer));
                     StartCoroutine(DangNhap.Instance.GetPlayerSkin(idPlayer));
                 }
