@@ -4,34 +4,34 @@ using UnityEngine.UI;
 public class PigGreenScript : MonoBehaviour
 {
     public float speed;
-    private Transform          player;
-    public float          lineOfSite;
-    public Animator              anim;
-    public Image               fill;
-    public const float  maxHealth = 100f;
-    public bool            isFlipped;
+    private Transform player;
+    public float lineOfSite;
+    public Animator anim;
+    public Image fill;
+    public const float maxHealth = 100f;
+    public bool isFlipped;
 
-    private float              currentHP;
-    private float                 damage = 40f;
+    private float currentHP;
+    private float damage = 40f;
     public bool isSkill = true;
 
-    public GameObject           explodePref;
+    public GameObject explodePref;
 
     private void Start()
     {
         // Luu tru object cua player guoi choi da chon
-        player                        = GameObject.FindGameObjectWithTag("Player").transform;
-        currentHP                     = maxHealth;
+        player = GameObject.FindGameObjectWithTag("Player").transform;
+        currentHP = maxHealth;
     }
 
     private void Update()
     {
         // Luu tru so sanh khoang cach giua hai object
-        float distanceFromPlayer      = Vector2.Distance(player.position, transform.position);
-        if (distanceFromPlayer        < lineOfSite)
+        float distanceFromPlayer = Vector2.Distance(player.position, transform.position);
+        if (distanceFromPlayer < lineOfSite)
         {
             anim.SetBool("run", true);
-            transform.position        = Vector2.MoveTowards(transform.position, player.position, speed * Time.deltaTime);
+            transform.position = Vector2.MoveTowards(transform.position, player.position, speed * Time.deltaTime);
         }
         else
         {
@@ -40,19 +40,19 @@ public class PigGreenScript : MonoBehaviour
     }
     private void OnDrawGizmosSelected()
     {
-        Gizmos.color                  = Color.green;
+        Gizmos.color = Color.green;
         Gizmos.DrawWireSphere(transform.position, lineOfSite);
     }
 
     public virtual void TakeDamage(float damage)
     {
-        currentHP                    -= damage;
-        fill.fillAmount               = currentHP / maxHealth;
+        currentHP -= damage;
+        fill.fillAmount = currentHP / maxHealth;
         anim.SetTrigger("hit");
 
         if (currentHP <= 0)
         {
-            GameObject mwBullet       = Instantiate(explodePref, transform.position, Quaternion.identity);
+            GameObject mwBullet = Instantiate(explodePref, transform.position, Quaternion.identity);
             gameObject.SetActive(false);
             Debug.Log("Enemy chet");
             Destroy(mwBullet, 0.35f);
@@ -62,7 +62,7 @@ public class PigGreenScript : MonoBehaviour
     {
         if (collision.CompareTag("Player"))
         {
-            Controller player =       collision.GetComponent<Controller>();
+            Controller player = collision.GetComponent<Controller>();
             if (player)
             {
                 player.TakeDamage(damage);
@@ -74,12 +74,12 @@ public class PigGreenScript : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Player"))
         {
-            Controller player         = other.gameObject.GetComponent<Controller>();
+            Controller player = other.gameObject.GetComponent<Controller>();
             if (player)
             {
                 player.TakeDamage(damage);
-                GameObject mwBullet   = Instantiate(explodePref, transform.position, Quaternion.identity);
-                gameObject.SetActive  (false);
+                GameObject mwBullet = Instantiate(explodePref, transform.position, Quaternion.identity);
+                gameObject.SetActive(false);
                 Debug.Log("Enemy chet");
                 Destroy(mwBullet, 0.35f);
             }
