@@ -11,7 +11,7 @@ using Photon.Pun;
 
 public static class ButtonExtension
 {
-    public static void AddEvenListener<T>(this Button button, T param, Action<T> OnClick)
+    public static void AddEventListener<T>(this Button button, T param, Action<T> OnClick)
     {
         button.onClick.AddListener(delegate ()
         {
@@ -66,7 +66,7 @@ public class NhanVat : MonoBehaviour
             g.transform.GetChild(0).GetComponent<Image>().sprite = item.hinhanh;
             g.transform.GetChild(1).GetComponent<Text>().text = item.ten_skin;
 
-            g.GetComponent<Button>().AddEvenListener<PlayerSkin>(item, SkinClicked);
+            g.GetComponent<Button>().AddEventListener<PlayerSkin>(item, SkinClicked);
         }
         Destroy(ItemTemplate);
     }

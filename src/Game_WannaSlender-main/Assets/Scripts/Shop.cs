@@ -43,7 +43,7 @@ public class Shop : MonoBehaviour
             g.transform.GetChild(1).GetComponent<Text>().text = data.cuaHang[i].ten_skin;
             btnBuy = g.transform.GetChild(2).GetComponent<Button>();
             btnBuy.transform.GetChild(0).GetComponent<Text>().text = data.cuaHang[i].gia;
-            btnBuy.AddEvenListener<int>(i, BuySkin);
+            btnBuy.AddEventListener<int>(i, BuySkin);
         }
         Destroy(ItemTemplate);
     }
