@@ -51,10 +51,10 @@ public class EnemyFollowPlayer : MonoBehaviour
         anim.SetTrigger("hit");
         if (currentHP <= 0)
         {
-            GameObject mwBullet = Instantiate(explodePref, transform.position, Quaternion.identity);
+            GameObject explosion = Instantiate(explodePref, transform.position, Quaternion.identity);
             gameObject.SetActive(false);
             Debug.Log("Enemy chet");
-            Destroy(mwBullet, 0.35f);
+            Destroy(explosion, 0.35f);
         }
     }
 

@@ -52,10 +52,10 @@ public class PigGreenScript : MonoBehaviour
 
         if (currentHP <= 0)
         {
-            GameObject mwBullet = Instantiate(explodePref, transform.position, Quaternion.identity);
+            GameObject explosion = Instantiate(explodePref, transform.position, Quaternion.identity);
             gameObject.SetActive(false);
             Debug.Log("Enemy chet");
-            Destroy(mwBullet, 0.35f);
+            Destroy(explosion, 0.35f);
         }
     }
     private void OnTriggerEnter2D(Collider2D collision)
@@ -78,10 +78,10 @@ public class PigGreenScript : MonoBehaviour
             if (player)
             {
                 player.TakeDamage(damage);
-                GameObject mwBullet = Instantiate(explodePref, transform.position, Quaternion.identity);
+                GameObject explosion = Instantiate(explodePref, transform.position, Quaternion.identity);
                 gameObject.SetActive(false);
                 Debug.Log("Enemy chet");
-                Destroy(mwBullet, 0.35f);
+                Destroy(explosion, 0.35f);
             }
 
 
