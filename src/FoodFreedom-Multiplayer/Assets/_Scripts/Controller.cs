@@ -407,7 +407,7 @@ public class Controller : MonoBehaviour
         {
             
             useTime -= 0.001f;
-            StaminaHealthBar.fillAmount = useTime/2;
+            StaminaHealthBar.fillAmount = useTime / timeToUse;
             AtkSpdCD.fillAmount -= 0.0001f;
             Debug.Log(useTime);
         }
