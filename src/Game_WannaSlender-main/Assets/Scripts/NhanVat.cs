@@ -42,12 +42,12 @@ public class NhanVat : MonoBehaviour
 
     private void OnEnable()
     {
-        ten.text = (PhotonNetwork.NickName);
-        level.text = (PlayerInfo.Instance.Level);
-        tien.text = (PlayerInfo.Instance.Money);
+        ten.text = PhotonNetwork.NickName;
+        level.text = PlayerInfo.Instance.Level;
+        tien.text = PlayerInfo.Instance.Money;
         string json = File.ReadAllText(Application.dataPath + "/Json/PlayerSkin.json");
 
-        PlayerModel data = JsonUtility.FromJson<PlayerModel> (json);
+        PlayerModel data = JsonUtility.FromJson<PlayerModel>(json);
         StartCoroutine(GetSkinIcon(data));
     }
 
