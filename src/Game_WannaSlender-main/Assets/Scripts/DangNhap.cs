@@ -139,8 +139,7 @@ public class DangNhap : MonoBehaviour
                     break;
                 case UnityWebRequest.Result.Success:
                     Debug.Log(pages[page] + ":\nReceived: " + webRequest.downloadHandler.text);
-                    string sql = webRequest.downloadHandler.text;
-                    File.WriteAllText(Application.dataPath + "/TestJson.json", sql);
+                    File.WriteAllText(Application.dataPath + "/TestJson.json", webRequest.downloadHandler.text);
                     break;
             }
         }
